@@ -58,29 +58,29 @@ public class CharacterUnlocker : MonoBehaviour
     public void UpdateAchievementsAfterUnlockingCharacter(Character character)
     {
         int unlockedAmount = CharactersControl.charactersControl.unlockedCharactersIds.Count;
-        gameService.UnlockAchievement("ACHIEVEMENT_ID_PLACEHOLDER_1");
+        gameService.UnlockAchievement(GSIds.achievement_unlock_a_character);
         gameService.UpdateAchievementProgress(
-            "ACHIEVEMENT_ID_PLACEHOLDER_2",
+            GSIds.achievement_unlock_5_characters,
             gameService.GetPercentageOfAchievement(5d, unlockedAmount));
         gameService.UpdateAchievementProgress(
-            "ACHIEVEMENT_ID_PLACEHOLDER_3",
+            GSIds.achievement_unlock_10_characters,
             gameService.GetPercentageOfAchievement(10d, unlockedAmount));
         gameService.UpdateAchievementProgress(
-            "ACHIEVEMENT_ID_PLACEHOLDER_4",
+            GSIds.achievement_unlock_20_characters,
             gameService.GetPercentageOfAchievement(20d, unlockedAmount));
         gameService.UpdateAchievementProgress(
-            "ACHIEVEMENT_ID_PLACEHOLDER_5",
+            GSIds.achievement_unlock_30_characters,
             gameService.GetPercentageOfAchievement(30d, unlockedAmount));
         switch (character.id)
         {
-            case 10: gameService.UnlockAchievement("ACHIEVEMENT_ID_PLACEHOLDER_6"); break;
-            case 11: gameService.UnlockAchievement("ACHIEVEMENT_ID_PLACEHOLDER_7"); break;
-            case 27: gameService.UnlockAchievement("ACHIEVEMENT_ID_PLACEHOLDER_8"); break;
-            case 28: gameService.UnlockAchievement("ACHIEVEMENT_ID_PLACEHOLDER_9"); break;
-            case 29: gameService.UnlockAchievement("ACHIEVEMENT_ID_PLACEHOLDER_10"); break;
-            case 30: gameService.UnlockAchievement("ACHIEVEMENT_ID_PLACEHOLDER_11"); break;
-            case 31: gameService.UnlockAchievement("ACHIEVEMENT_ID_PLACEHOLDER_12"); break;
-            case 21: gameService.UnlockAchievement("ACHIEVEMENT_ID_PLACEHOLDER_13"); break;
+            case 10: gameService.UnlockAchievement(GSIds.achievement_a_mans_best_friend); break;
+            case 11: gameService.UnlockAchievement(GSIds.achievement_a_womans_best_friend); break;
+            case 27: gameService.UnlockAchievement(GSIds.achievement_brainzzz); break;
+            case 28: gameService.UnlockAchievement(GSIds.achievement_a_skullful_player); break;
+            case 29: gameService.UnlockAchievement(GSIds.achievement_toilet_paper_man); break;
+            case 30: gameService.UnlockAchievement(GSIds.achievement_the_only_one_that_counts); break;
+            case 31: gameService.UnlockAchievement(GSIds.achievement_one_small_step_for_men); break;
+            case 21: gameService.UnlockAchievement(GSIds.achievement_vape_nation); break;
         }
     }
 }

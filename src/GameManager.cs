@@ -577,9 +577,9 @@ public class GameManager : MonoBehaviour {
         }
         StartCoroutine(ShowDeathUIElementsWithDelay());
         gameServiceManager.RegisterScore(score);
-        gameServiceManager.IncrementAchievement("ACHIEVEMENT_ID_PLACEHOLDER_1", gameServiceManager.GetPercentageOfAchievement(100d, score));
-        gameServiceManager.IncrementAchievement("ACHIEVEMENT_ID_PLACEHOLDER_2", gameServiceManager.GetPercentageOfAchievement(1000d, score));
-        gameServiceManager.IncrementAchievement("ACHIEVEMENT_ID_PLACEHOLDER_3", gameServiceManager.GetPercentageOfAchievement(10000d, score));
+        gameServiceManager.IncrementAchievement(GSIds.achievement_100_jumps, gameServiceManager.GetPercentageOfAchievement(100d, score));
+        gameServiceManager.IncrementAchievement(GSIds.achievement_1000_jumps, gameServiceManager.GetPercentageOfAchievement(1000d, score));
+        gameServiceManager.IncrementAchievement(GSIds.achievement_10000_jumps, gameServiceManager.GetPercentageOfAchievement(10000d, score));
     }
 
     private IEnumerator ShowDeathUIElementsWithDelay() {

@@ -19,7 +19,7 @@ public class GameServiceManager : MonoBehaviour {
         PlayGamesPlatform.Activate();
 
         // Sets the default leaderboard
-        ((PlayGamesPlatform) Social.Active).SetDefaultLeaderboardForUI("LEADERBOARD_ID_PLACEHOLDER");
+        ((PlayGamesPlatform) Social.Active).SetDefaultLeaderboardForUI(GSIds.leaderboard_score);
     }
 
     void Start() {
@@ -68,7 +68,7 @@ public class GameServiceManager : MonoBehaviour {
         Social.Active.LoadAchievements(achievements => { //Lambda expression for anonymous method
             this.achievements = achievements;
 
-            UnlockAchievement("ACHIEVEMENT_ID_PLACEHOLDER_SIGN_IN");
+            UnlockAchievement(GSIds.achievement_welcome);
         });
     }
 
@@ -147,25 +147,25 @@ public class GameServiceManager : MonoBehaviour {
     */
     public void RegisterScore(int score) {
         if(IsServiceConnected()) {
-            Social.Active.ReportScore(score , "LEADERBOARD_ID_PLACEHOLDER", (bool success) => {
+            Social.Active.ReportScore(score , GSIds.leaderboard_score, (bool success) => {
                 Debug.Log("(TheFloorIsLava12341234) Score added to leaderbord success: " + success);
             });
 
             //Try to unlock some achievements
             if(score == 42) { 
-                UnlockAchievement("ACHIEVEMENT_ID_PLACEHOLDER_SCORE_42"); 
+                UnlockAchievement(GSIds.achievement_the_answer_is_42); 
             }
             if(score >= 50) {
-                UnlockAchievement("ACHIEVEMENT_ID_PLACEHOLDER_SCORE_50"); 
+                UnlockAchievement(GSIds.achievement_score_50); 
             }
             if(score >= 100) { 
-                UnlockAchievement("ACHIEVEMENT_ID_PLACEHOLDER_SCORE_100"); 
+                UnlockAchievement(GSIds.achievement_score_100); 
             }
             if(score >= 150) { 
-                UnlockAchievement("ACHIEVEMENT_ID_PLACEHOLDER_SCORE_150"); 
+                UnlockAchievement(GSIds.achievement_score_150); 
             }
             if(score >= 200) { 
-                UnlockAchievement("ACHIEVEMENT_ID_PLACEHOLDER_SCORE_200"); 
+                UnlockAchievement(GSIds.achievement_score_200); 
             }
         }
     }
