@@ -51,6 +51,7 @@ public class PowerUpsManager : MonoBehaviour {
      * PowerUp 2 = COLOR BLIND
     */
     public void PickedUpPowerUp(int index) {
+        GetComponent<ChallengeManager>().PickedUpPowerUp(index);
         switch (index) {
             case INDEX_POWER_UP_DOUBLE_COINS: DoubleCoinsPickedUp(); break;
             case INDEX_POWER_UP_FREEZE_CUBES: FreezeCubesPickedUp(); break;
