@@ -146,7 +146,7 @@ public class Scene
         coin.AddComponent<CoinBehaviour>();
         GameObject boat = Prefab("Boat");
         GameObject[] powerUps = new[] { "DoubleCoins", "FreezePillars", "ColorBlind" }.Select(n => Prefab(n)).ToArray();
-        GameObject[] characters = Enumerable.Range(0, 27).Select(i => Prefab($"Character{i:00}")).ToArray();
+        GameObject[] characters = Enumerable.Range(0, 31).Select(i => Prefab($"Character{i:00}")).ToArray();
         foreach (GameObject character in characters) character.AddComponent<MeshFilter>();
         GameObject[] rarityCircles = new[] { "Common", "Rare", "Epic", "Legendary" }.Select(n => Prefab("RarityCircle" + n)).ToArray();
         GameObject[] rarityTexts = new[] { "RARE", "EPIC", "LEGENDARY" }.Select(n => Ui("Rarity" + n, assets, 0, 300, n)).ToArray();
