@@ -292,7 +292,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Sound_PlaysMusicJumpBurnAndGameOver()
+    public void Sound_PlaysMusicJumpBurnAndGameOverUnlessMuted()
     {
         using var game = new Game();
         Assert.Contains("[audio] plays danger_music (looping)", game.Printed());
@@ -302,5 +302,12 @@ public class JobTests
         string printed = game.Printed();
         Assert.Contains("[audio] plays burn", printed);
         Assert.Contains("[audio] plays game_over", printed);
+        game.scene.Press("Settings");
+        game.scene.Wait(0.5f);
+        game.scene.Press("Sound");
+        game.scene.Press("Retry");
+        game.scene.Wait(1f);
+        game.Jump(1);
+        Assert.DoesNotContain("[audio] plays", game.Printed());
     }
 }

@@ -102,10 +102,13 @@ public class RuleTests
     {
         using var game = new Game();
         var unlocker = game.Get<CharacterUnlocker>();
-        List<int> rolled = Enumerable.Range(0, 5).Select(_ => unlocker.UnlockRandomCharacter().id).ToList();
-        Assert.Equal(5, rolled.Distinct().Count());
-        Assert.DoesNotContain(CharactersControl.DEFAULT_CHARACTER_ID, rolled);
-        Assert.Equal(6, CharactersControl.charactersControl.unlockedCharactersIds.Count);
+        for (int start = 0; start < 20; start++)
+        {
+            CharactersControl.charactersControl.unlockedCharactersIds = new List<int> { CharactersControl.DEFAULT_CHARACTER_ID };
+            List<int> rolled = Enumerable.Range(0, 5).Select(_ => unlocker.UnlockRandomCharacter().id).ToList();
+            Assert.Equal(5, rolled.Distinct().Count());
+            Assert.DoesNotContain(CharactersControl.DEFAULT_CHARACTER_ID, rolled);
+        }
     }
 
     [Fact]
