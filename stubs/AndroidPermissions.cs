@@ -5,13 +5,9 @@ using System.Collections.Generic;
 
 public class AndroidPermissionCallback
 {
-    internal readonly Action<string> onGranted, onDenied;
+    internal readonly Action<string> onGranted;
 
-    public AndroidPermissionCallback(Action<string> onGrantedCallback, Action<string> onDeniedCallback)
-    {
-        onGranted = onGrantedCallback;
-        onDenied = onDeniedCallback;
-    }
+    public AndroidPermissionCallback(Action<string> onGrantedCallback, Action<string> onDeniedCallback) => onGranted = onGrantedCallback;
 }
 
 public static class AndroidPermissionsManager

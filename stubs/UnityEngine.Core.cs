@@ -206,18 +206,16 @@ namespace UnityEngine
     }
 
     // Both waits count simulated time.
-    public sealed class WaitForSeconds : CustomYieldInstruction
+    public class WaitForSeconds : CustomYieldInstruction
     {
         private readonly double until;
         public WaitForSeconds(float seconds) => until = Engine.time + seconds - 1e-6;
         public override bool keepWaiting => Engine.time < until;
     }
 
-    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
+    public sealed class WaitForSecondsRealtime : WaitForSeconds
     {
-        private readonly double until;
-        public WaitForSecondsRealtime(float time) => until = Engine.time + time - 1e-6;
-        public override bool keepWaiting => Engine.time < until;
+        public WaitForSecondsRealtime(float time) : base(time) { }
     }
 
     public sealed class WaitWhile : CustomYieldInstruction
