@@ -78,12 +78,8 @@ namespace UnityEngine
             foreach (Behaviour behaviour in target.components.OfType<Behaviour>().ToList()) Send(behaviour, message);
         }
 
-        /// <summary>The app closing: OnApplicationQuit, then OnDisable of every active script.</summary>
-        public static void Quit()
-        {
-            Broadcast("OnApplicationQuit");
-            Broadcast("OnDisable");
-        }
+        /// <summary>The app closing: OnDisable of every active script.</summary>
+        public static void Quit() => Broadcast("OnDisable");
 
         /// <summary>Forgets every object, as a new start of the player.</summary>
         public static void Reset()
