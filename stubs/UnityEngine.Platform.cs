@@ -101,7 +101,7 @@ namespace UnityEngine
     {
         private protected readonly Dictionary<string, object> fields = new Dictionary<string, object>();
 
-        public AndroidJavaObject(string className) => fields["class"] = className;
+        public AndroidJavaObject(string className) { }
 
         public T Call<T>(string methodName, params object[] args)
         {
