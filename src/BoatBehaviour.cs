@@ -60,7 +60,7 @@ public class BoatBehaviour : MonoBehaviour
 
     public void OnMouseDown()
     {
-        if (Input.mousePosition.y > GameUIManager.COLOR_BUTTONS_HEIGHT && gameObject.transform.childCount == 0)
+        if (!shouldSink && Input.mousePosition.y > GameUIManager.COLOR_BUTTONS_HEIGHT && gameObject.transform.childCount == 0)
         {
             shouldSink = true;
             challengeManager.BoatSunken();

@@ -44,8 +44,7 @@ public class CanvasManager : MonoBehaviour
 
     public void ShowLoadingCircle()
     {
-        // Only one circle at a time. Destroy waits until frame end, so a Show in the same frame as
-        // Hide still finds the old circle.
+        // Only one circle at a time.
         if (loadingCircle == null)
         {
             // Uses the first active canvas in array order, and throws if none is active.
@@ -58,6 +57,7 @@ public class CanvasManager : MonoBehaviour
     {
         if (loadingCircle != null)
             Destroy(loadingCircle);
+        loadingCircle = null;
     }
 
     private void ShowLoadingCircle(Canvas canvas)

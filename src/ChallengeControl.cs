@@ -38,7 +38,7 @@ public class ChallengeControl : MonoBehaviour {
             DontDestroyOnLoad(gameObject); //As long as the game is running the challengeControl has to exist
             challengeControl = this;
         }else if (challengeControl != this) {
-            Destroy(challengeControl);
+            Destroy(gameObject);
         }
     }
 
@@ -48,7 +48,7 @@ public class ChallengeControl : MonoBehaviour {
             //Don't need to check if file is empty, because if file is empty or was not succesfully deleted
             //this game will try to deserialize challenge data a second time, which will result in an exception being thrown
             BinaryFormatter bf = new BinaryFormatter();
-            FileStream file = File.Open(Application.persistentDataPath + FILE_PATH, FileMode.Open);
+            using FileStream file = File.Open(Application.persistentDataPath + FILE_PATH, FileMode.Open);
             ChallengeData data = (ChallengeData)bf.Deserialize(file);
             file.Close();
 

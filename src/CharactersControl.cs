@@ -187,7 +187,7 @@ public class CharactersControl : MonoBehaviour {
             charactersControl = this;
             InitCharacters();
         }else if (charactersControl != this) {
-            Destroy(charactersControl);
+            Destroy(gameObject);
         }
     }
 
@@ -197,7 +197,7 @@ public class CharactersControl : MonoBehaviour {
             //Don't need to check if file is empty, because if file is empty or was not succesfully deleted
             //this game will try to deserialize characters data a second time, which will result in an exception being thrown
             BinaryFormatter bf = new BinaryFormatter();
-            FileStream file = File.Open(Application.persistentDataPath + FILE_PATH, FileMode.Open);
+            using FileStream file = File.Open(Application.persistentDataPath + FILE_PATH, FileMode.Open);
             CharactersData data = (CharactersData)bf.Deserialize(file);
             file.Close();
 

@@ -36,7 +36,7 @@ public class GameControl : MonoBehaviour {
             DontDestroyOnLoad(gameObject); //As long as the game is running the gameControl has to exist
             gameControl = this;
         }else if (gameControl != this) {
-            Destroy(gameControl);
+            Destroy(gameObject);
         }
 
         selectedCharacter = CharactersControl.charactersControl.GetCharacterForId(CharactersControl.DEFAULT_CHARACTER_ID);
@@ -48,7 +48,7 @@ public class GameControl : MonoBehaviour {
             //Don't need to check if file is empty, because if file is empty or was not succesfully deleted
             //this game will try to deserialize game data a second time, which will result in an exception being thrown
             BinaryFormatter bf = new BinaryFormatter();
-            FileStream file = File.Open(Application.persistentDataPath + FILE_PATH, FileMode.Open);
+            using FileStream file = File.Open(Application.persistentDataPath + FILE_PATH, FileMode.Open);
             GameData data = (GameData)bf.Deserialize(file);
             file.Close();
 

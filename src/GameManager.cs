@@ -147,7 +147,7 @@ public class GameManager : MonoBehaviour {
                     if (player.transform.position.y <= 0) {
                         AudioManager.instance.PlaySound("burn");
                         GameOver();
-                        yield return null;
+                        yield break;
                     }
                 }
                 ProcessClicks();

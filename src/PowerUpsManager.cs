@@ -61,7 +61,7 @@ public class PowerUpsManager : MonoBehaviour {
 
     public void DoubleCoinsPickedUp() {
         //When the state is idle start a powerup coroutine, else keep timer going up more
-        if (doubleCoinsTime <= 0) {
+        if (!doubleCoinsActive) {
             doubleCoinsTime = POWER_UP_DURATIONS[INDEX_POWER_UP_DOUBLE_COINS];
             StartCoroutine(StartDoubleCoins());
         } else {
@@ -96,7 +96,7 @@ public class PowerUpsManager : MonoBehaviour {
 
     private void FreezeCubesPickedUp() {
         //When the state is idle start a powerup coroutine, else keep timer going up more
-        if (freezeCubesTime <= 0) {
+        if (!freezeCubesActive) {
             freezeCubesTime = POWER_UP_DURATIONS[INDEX_POWER_UP_FREEZE_CUBES];
             StartCoroutine(StartFreezeCubes());
         } else {
@@ -131,7 +131,7 @@ public class PowerUpsManager : MonoBehaviour {
 
     private void ColorBlindPickedUp() {
         //When the state is idle start a powerup coroutine, else keep timer going up more
-        if (colorBlindTime <= 0) {
+        if (!colorBlindActive) {
             colorBlindTime = POWER_UP_DURATIONS[INDEX_POWER_UP_COLOR_BLIND];
             StartCoroutine(StartColorBlind());
         } else {

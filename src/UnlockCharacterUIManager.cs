@@ -65,8 +65,8 @@ public class UnlockCharacterUIManager : MonoBehaviour
                 break;
             case UnlockState.Unlocked:
                 playNewCharButton.SetActive(isRetryUnlock || !doubleUnlocked || !GetComponent<GameUIManager>().advertisements.IsRewardedAdLoaded());
-                playDoubleCharButton.SetActive(doubleUnlocked && GetComponent<GameUIManager>().advertisements.IsRewardedAdLoaded());
-                retryUnlockButton.SetActive(doubleUnlocked && GetComponent<GameUIManager>().advertisements.IsRewardedAdLoaded());
+                playDoubleCharButton.SetActive(!isRetryUnlock && doubleUnlocked && GetComponent<GameUIManager>().advertisements.IsRewardedAdLoaded());
+                retryUnlockButton.SetActive(!isRetryUnlock && doubleUnlocked && GetComponent<GameUIManager>().advertisements.IsRewardedAdLoaded());
                 charNameLabel.SetActive(true);
                 duplicateUnlockedText.SetActive(true);
                 backButton.SetActive(true);

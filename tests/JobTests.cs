@@ -20,6 +20,16 @@ public class JobTests
         game.Die();
         Assert.Equal(GameState.Dead, game.Get<GameManager>().GetGameState());
         Assert.DoesNotContain("[Red]", game.scene.Look());
+        game.scene.Press("Retry");
+        game.scene.Wait(1f);
+        game.Jump(1);
+        GameObject pillar = game.NextPillar(0);
+        pillar.transform.position = new Vector3(pillar.transform.position.x, -1f, pillar.transform.position.z);
+        game.Printed();
+        game.scene.Press(game.NextColor());
+        game.scene.Wait(2f);
+        Assert.DoesNotContain("[audio] plays jump", game.Printed());
+        Assert.Contains("Score \"1\"", game.scene.Look());
     }
 
     [Fact]
@@ -81,6 +91,7 @@ public class JobTests
         using var game = new Game();
         game.JumpUntil(() => game.NearestBoat()?.transform.childCount == 0);
         GameObject boat = game.NearestBoat();
+        game.scene.Tap(boat.name);
         game.scene.Tap(boat.name);
         game.scene.Wait(0.5f);
         Assert.True(boat.GetComponent<BoatBehaviour>().shouldSink);
@@ -289,6 +300,10 @@ public class JobTests
         Assert.Equal(new[] { 1, CharactersControl.ID_PUPPY }, CharactersControl.charactersControl.unlockedCharactersIds);
         Assert.Equal(1, ChallengeControl.challengeControl.activeChallenge.GetProgress());
         Assert.Contains("Best \"BEST 2\"", game.scene.Look());
+        new GameObject("SceneLoadedAgain", typeof(CharactersControl), typeof(GameControl), typeof(ChallengeControl));
+        game.scene.Wait(0.1f);
+        Assert.True(CharactersControl.charactersControl != null && GameControl.gameControl != null && ChallengeControl.challengeControl != null);
+        Assert.Equal(150, GameControl.gameControl.coins);
     }
 
     [Fact]

@@ -128,6 +128,7 @@ public class RuleTests
         Assert.Contains("[Unlock]", game.scene.Look());
         game.scene.Press("Unlock");
         game.scene.Wait(1f);
+        Assert.DoesNotContain("[RetryUnlock]", game.scene.Look());
         Assert.Equal(0, GameControl.gameControl.coins);
         game.scene.Press("Back");
         game.scene.Wait(0.5f);
@@ -174,6 +175,13 @@ public class RuleTests
         using var game = new Game();
         game.Jump(1);
         var powerUps = game.Get<PowerUpsManager>();
+        powerUps.PickedUpPowerUp(PowerUpsManager.INDEX_POWER_UP_FREEZE_CUBES);
+        game.scene.Wait(8f);
+        powerUps.PickedUpPowerUp(PowerUpsManager.INDEX_POWER_UP_FREEZE_CUBES);
+        game.scene.Wait(6f);
+        Assert.True(powerUps.freezeCubesActive);
+        game.scene.Wait(3f);
+        Assert.False(powerUps.freezeCubesActive);
         powerUps.PickedUpPowerUp(PowerUpsManager.INDEX_POWER_UP_FREEZE_CUBES);
         game.scene.Wait(3f);
         powerUps.PickedUpPowerUp(PowerUpsManager.INDEX_POWER_UP_FREEZE_CUBES);
