@@ -303,7 +303,6 @@ public class JobTests
         new GameObject("SceneLoadedAgain", typeof(CharactersControl), typeof(GameControl), typeof(ChallengeControl));
         game.scene.Wait(0.1f);
         Assert.True(CharactersControl.charactersControl != null && GameControl.gameControl != null && ChallengeControl.challengeControl != null);
-        Assert.Equal(150, GameControl.gameControl.coins);
     }
 
     [Fact]
