@@ -60,7 +60,7 @@ public class ChallengeManager : MonoBehaviour {
 	public int GetMinutesLeftTillNewChallenge() {
 		TimeSpan timeSinceLastClaim = DateTime.Now.Subtract(ChallengeControl.challengeControl.GetLastChallengeRewardClaimedTime());
 		int totalMinutesSinceLastClaim = (int) Math.Floor(timeSinceLastClaim.TotalMinutes);
-		int timeTillNewChallengePassed = 15 - totalMinutesSinceLastClaim;
+		int timeTillNewChallengePassed = ChallengeControl.MINUTES_BETWEEN_CHALLENGES - totalMinutesSinceLastClaim;
 		return timeTillNewChallengePassed;
 	}
 

@@ -73,14 +73,14 @@ public class CharacterUnlocker : MonoBehaviour
             gameService.GetPercentageOfAchievement(30d, unlockedAmount));
         switch (character.id)
         {
-            case 10: gameService.UnlockAchievement(GSIds.achievement_a_mans_best_friend); break;
-            case 11: gameService.UnlockAchievement(GSIds.achievement_a_womans_best_friend); break;
-            case 27: gameService.UnlockAchievement(GSIds.achievement_brainzzz); break;
-            case 28: gameService.UnlockAchievement(GSIds.achievement_a_skullful_player); break;
-            case 29: gameService.UnlockAchievement(GSIds.achievement_toilet_paper_man); break;
-            case 30: gameService.UnlockAchievement(GSIds.achievement_the_only_one_that_counts); break;
-            case 31: gameService.UnlockAchievement(GSIds.achievement_one_small_step_for_men); break;
-            case 21: gameService.UnlockAchievement(GSIds.achievement_vape_nation); break;
+            case CharactersControl.ID_PUPPY: gameService.UnlockAchievement(GSIds.achievement_a_mans_best_friend); break;
+            case CharactersControl.ID_KITTEN: gameService.UnlockAchievement(GSIds.achievement_a_womans_best_friend); break;
+            case CharactersControl.ID_ZOMBIE: gameService.UnlockAchievement(GSIds.achievement_brainzzz); break;
+            case CharactersControl.ID_SKELETON: gameService.UnlockAchievement(GSIds.achievement_a_skullful_player); break;
+            case CharactersControl.ID_MUMMY: gameService.UnlockAchievement(GSIds.achievement_toilet_paper_man); break;
+            case CharactersControl.ID_COUNT_DRACULA: gameService.UnlockAchievement(GSIds.achievement_the_only_one_that_counts); break;
+            case CharactersControl.ID_ASTRONAUT: gameService.UnlockAchievement(GSIds.achievement_one_small_step_for_men); break;
+            case CharactersControl.ID_FUPA_TROOPA: gameService.UnlockAchievement(GSIds.achievement_vape_nation); break;
         }
     }
 }

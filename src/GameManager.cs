@@ -176,7 +176,7 @@ public class GameManager : MonoBehaviour {
         if (powerUpsManager.colorBlindTime < TIME_LEFT_FOR_FLICKERING) {
             FlickerCubesColors(powerUpsManager.colorBlindTime);
         } else {
-            var darkFactor = 1f - powerUpsManager.colorBlindTime / PowerUpsManager.POWER_UP_DURATIONS[2];
+            var darkFactor = 1f - powerUpsManager.colorBlindTime / PowerUpsManager.POWER_UP_DURATIONS[PowerUpsManager.INDEX_POWER_UP_COLOR_BLIND];
             if (darkFactor < 0f) {
                 darkFactor = 0f;
             } else if (darkFactor > 1f) {

@@ -22,16 +22,16 @@ public class JumpSpecificColorPillarsChallenge : Challenge {
 	public override string GetChallengeMessage() {
 		string colorName;
 		switch (color) {
-			case "CubeRed":
+			case GameManager.CUBE_RED_NAME:
 				colorName = "red";
 				break;
-			case "CubeGreen":
+			case GameManager.CUBE_GREEN_NAME:
 				colorName = "green";
 				break;
-			case "CubeBlue":
+			case GameManager.CUBE_BLUE_NAME:
 				colorName = "blue";
 				break;
-			case "CubeYellow":
+			case GameManager.CUBE_YELLOW_NAME:
 				colorName = "yellow";
 				break;
 			default:

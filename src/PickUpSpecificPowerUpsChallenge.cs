@@ -22,13 +22,13 @@ public class PickUpSpecificPowerUpsChallenge : Challenge {
 	public override string GetChallengeMessage() {
 		string powerUpName;
 		switch (powerUpIndex) {
-			case 0:
+			case PowerUpsManager.INDEX_POWER_UP_DOUBLE_COINS:
 				powerUpName = "double coins";
 				break;
-			case 1:
+			case PowerUpsManager.INDEX_POWER_UP_FREEZE_CUBES:
 				powerUpName = "freeze pillars";
 				break;
-			case 2:
+			case PowerUpsManager.INDEX_POWER_UP_COLOR_BLIND:
 				powerUpName = "color blind";
 				break;
 			default:
