@@ -34,17 +34,17 @@ public class CharactersControl : MonoBehaviour {
     void InitCharacters() {
         //Ducking characters
         characters.Add(new Character(1, 0, "DUCKLING", 150, RARITY_UNLOCK_TABLES[0], 8, null));
-        characters.Add(new Character(2, 1, "PAPA DUCK", 150, RARITY_UNLOCK_TABLES[0], ID_KITTEN, null));
+        characters.Add(new Character(2, 1, "PAPA DUCK", 150, RARITY_UNLOCK_TABLES[0], 11, null));
         characters.Add(new Character(3, 2, "FROG", 150, RARITY_UNLOCK_TABLES[0], 9, null));
-        characters.Add(new Character(4, 3, "SNAIL", 150, RARITY_UNLOCK_TABLES[0], ID_PUPPY, null));
+        characters.Add(new Character(4, 3, "SNAIL", 150, RARITY_UNLOCK_TABLES[0], 10, null));
         characters.Add(new Character(5, 4, "STRANDED FISH", 150, RARITY_UNLOCK_TABLES[0], 15, null));
         characters.Add(new Character(6, 5, "TORTOISE", 150, RARITY_UNLOCK_TABLES[0], 16, null));
         characters.Add(new Character(7, 6, "FLEA", 150, RARITY_UNLOCK_TABLES[0], 13, null));
         characters.Add(new Character(8, 7, "KIWI", 150, RARITY_UNLOCK_TABLES[0], 21, null));
-        characters.Add(new Character(9, 8, "SLOTH", 150, RARITY_UNLOCK_TABLES[0], ID_MUMMY, null));
+        characters.Add(new Character(9, 8, "SLOTH", 150, RARITY_UNLOCK_TABLES[0], 29, null));
         characters.Add(new Character(ID_PUPPY, 9, "PUPPY", 150, RARITY_UNLOCK_TABLES[3], 26, null));
-        characters.Add(new Character(ID_KITTEN, ID_PUPPY, "KITTEN", 150, RARITY_UNLOCK_TABLES[3], ID_ZOMBIE, null));
-        characters.Add(new Character(12, ID_KITTEN, "BUNNY", 150, RARITY_UNLOCK_TABLES[0], 12, null));
+        characters.Add(new Character(ID_KITTEN, 10, "KITTEN", 150, RARITY_UNLOCK_TABLES[3], 27, null));
+        characters.Add(new Character(12, 11, "BUNNY", 150, RARITY_UNLOCK_TABLES[0], 12, null));
         characters.Add(new Character(13, 12, "EASTER BUNNY", 150, RARITY_UNLOCK_TABLES[0], 14, null));
         characters.Add(new Character(14, 13, "NOTORIOUS P.I.G.", 150, RARITY_UNLOCK_TABLES[1], 17, null));
 
@@ -55,20 +55,20 @@ public class CharactersControl : MonoBehaviour {
         characters.Add(new Character(19, 18, "PRE MALONE", 150, RARITY_UNLOCK_TABLES[1], 4, null));
         characters.Add(new Character(20, 19, "BEACH BUM", 150, RARITY_UNLOCK_TABLES[1], 5, null));
         characters.Add(new Character(ID_FUPA_TROOPA, 20, "FUPA TROOPA", 150, RARITY_UNLOCK_TABLES[3], 6, null));
-        characters.Add(new Character(22, ID_FUPA_TROOPA, "FELIX", 150, RARITY_UNLOCK_TABLES[0], 7, null));
+        characters.Add(new Character(22, 21, "FELIX", 150, RARITY_UNLOCK_TABLES[0], 7, null));
         characters.Add(new Character(23, 22, "RHETT", 150, RARITY_UNLOCK_TABLES[0], 25, null));
         characters.Add(new Character(24, 25, "WICKED WIZARD", 150, RARITY_UNLOCK_TABLES[1], 18, null));
-        characters.Add(new Character(25, 24, "FIREFIGHTER", 150, RARITY_UNLOCK_TABLES[1], ID_SKELETON, null));
-        characters.Add(new Character(26, 23, "OFFICER IAN", 150, RARITY_UNLOCK_TABLES[1], ID_COUNT_DRACULA, null));
+        characters.Add(new Character(25, 24, "FIREFIGHTER", 150, RARITY_UNLOCK_TABLES[1], 28, null));
+        characters.Add(new Character(26, 23, "OFFICER IAN", 150, RARITY_UNLOCK_TABLES[1], 30, null));
 
         //Spooky Season characters
         characters.Add(new Character(ID_ZOMBIE, 26, "ZOMBIE", 150, RARITY_UNLOCK_TABLES[2], 22, null));
-        characters.Add(new Character(ID_SKELETON, ID_ZOMBIE, "SKELETON", 150, RARITY_UNLOCK_TABLES[2], 23, null));
-        characters.Add(new Character(ID_MUMMY, ID_SKELETON, "MUMMY", 150, RARITY_UNLOCK_TABLES[2], 24, null));
-        characters.Add(new Character(ID_COUNT_DRACULA, ID_MUMMY, "COUNT DRACULA", 150, RARITY_UNLOCK_TABLES[2], 20, null));
+        characters.Add(new Character(ID_SKELETON, 27, "SKELETON", 150, RARITY_UNLOCK_TABLES[2], 23, null));
+        characters.Add(new Character(ID_MUMMY, 28, "MUMMY", 150, RARITY_UNLOCK_TABLES[2], 24, null));
+        characters.Add(new Character(ID_COUNT_DRACULA, 29, "COUNT DRACULA", 150, RARITY_UNLOCK_TABLES[2], 20, null));
 
         //Space Expedition
-        characters.Add(new Character(ID_ASTRONAUT, ID_COUNT_DRACULA, "ASTRONAUT", 150, RARITY_UNLOCK_TABLES[3], 19, null));
+        characters.Add(new Character(ID_ASTRONAUT, 30, "ASTRONAUT", 150, RARITY_UNLOCK_TABLES[3], 19, null));
 
         ValidateCharactersIds();
         ValidateCharactersPickerPositions();
