@@ -60,8 +60,7 @@ public class ChallengeManager : MonoBehaviour {
 	public int GetMinutesLeftTillNewChallenge() {
 		TimeSpan timeSinceLastClaim = DateTime.Now.Subtract(ChallengeControl.challengeControl.GetLastChallengeRewardClaimedTime());
 		int totalMinutesSinceLastClaim = (int) Math.Floor(timeSinceLastClaim.TotalMinutes);
-		int timeTillNewChallengePassed = ChallengeControl.MINUTES_BETWEEN_CHALLENGES - totalMinutesSinceLastClaim;
-		return timeTillNewChallengePassed;
+		return ChallengeControl.MINUTES_BETWEEN_CHALLENGES - totalMinutesSinceLastClaim;
 	}
 
 	public bool CanRollNewChallenge() {

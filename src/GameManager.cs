@@ -142,8 +142,7 @@ public class GameManager : MonoBehaviour {
                     CrumbleCubes();
                 }
                 if (!PLAYER_IS_JUMPING) {
-                    Vector3 pos = new Vector3(PLAYER_POSITION_X, GetPlayerYPositionOnCube(GetCurrentCubeWithPlayer()), PLAYER_POSITION_Z);
-                    player.transform.position = pos;
+                    player.transform.position = new Vector3(PLAYER_POSITION_X, GetPlayerYPositionOnCube(GetCurrentCubeWithPlayer()), PLAYER_POSITION_Z);
                     if (player.transform.position.y <= 0) {
                         AudioManager.instance.PlaySound("burn");
                         GameOver();
@@ -502,8 +501,7 @@ public class GameManager : MonoBehaviour {
         }
         CheckCubeOnWhichIsJumped(colorId);
         CreateNewCube(CubeSpawnPosition.AtSpawn);
-        Vector3 pos = new Vector3(PLAYER_POSITION_X, GetPlayerYPositionOnCube(GetCurrentCubeWithPlayer()), PLAYER_POSITION_Z);
-        player.transform.position = pos;
+        player.transform.position = new Vector3(PLAYER_POSITION_X, GetPlayerYPositionOnCube(GetCurrentCubeWithPlayer()), PLAYER_POSITION_Z);
         PLAYER_IS_JUMPING = false;
     }
 

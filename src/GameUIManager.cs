@@ -721,8 +721,7 @@ public class GameUIManager : MonoBehaviour
 
     public void OnRateButtonClicked()
     {
-        string url = "https://play.google.com/store/apps/details?id=com.examplestudio.TheFloorIsLava";
-        Application.OpenURL(url);
+        Application.OpenURL("https://play.google.com/store/apps/details?id=com.examplestudio.TheFloorIsLava");
     }
 
     public void OnWebsiteButtonClicked()
